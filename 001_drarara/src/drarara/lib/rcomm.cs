@@ -1,0 +1,97 @@
+using System;
+using System.Web;
+using System.Web.Security;
+
+namespace drarara.lib
+{
+    /// <summary>
+    /// 业务逻辑类rcomm 的摘要说明
+    /// </summary>
+    public class rcomm
+    {      /// <summary>
+        /// 
+        /// </summary>
+        /// <param name="s"></param>
+        public static void js_alert(string s)
+        {
+            //输出提示信息。
+            HttpContext.Current.Response.Write("<script language=javascript>alert(\"" + s + "\");</script>");
+        }
+        
+        
+        /// <summary>
+        /// 
+        /// </summary>
+        /// <param name="s"></param>
+        /// <returns></returns>
+        public static string md5(string s)
+        {
+
+            string pwd = FormsAuthentication.HashPasswordForStoringInConfigFile(s, "MD5");
+            pwd = FormsAuthentication.HashPasswordForStoringInConfigFile(pwd, "MD5");
+            pwd = FormsAuthentication.HashPasswordForStoringInConfigFile(pwd, "MD5");
+            pwd = FormsAuthentication.HashPasswordForStoringInConfigFile(pwd, "MD5");
+            return pwd;
+        }
+        /// <summary>
+        /// 
+        /// </summary>
+        public static void stop_inject_a()
+        {
+            HttpContext context = HttpContext.Current;
+            if (context != null)
+            {
+                stop_inject.stop_inject_a(context);
+            }
+        }
+
+        /// <summary>
+        /// 
+        /// </summary>
+        /// <returns></returns>
+        public static string get_logined_username()
+        {
+            string ss = "";
+            try
+            {
+                if (HttpContext.Current.Request.Cookies["wzUserID"] == null || HttpContext.Current.Request.Cookies["wzUserID"].Equals(System.String.Empty))
+                {
+                    if (HttpContext.Current.Session["wzUserID"] != null)
+                    {
+                        ss = HttpContext.Current.Session["wzUserID"].ToString();
+                    }
+                }
+                else
+                {
+                    ss = HttpContext.Current.Request.Cookies["wzUserID"].Value;
+                }
+            }
+            catch 
+            {
+                ss = "";
+            }
+            return ss;
+        }
+       /// <summary>
+       /// 
+       /// </summary>
+       /// <returns></returns>
+        public static string get_adminlogined_username()
+        {
+            string ss = "";
+            if ( !System.String.IsNullOrEmpty( HttpContext.Current.Response.Cookies["avipUserID"].Value))
+            {
+                ss = HttpContext.Current.Response.Cookies["avipUserID"].Value;
+            }
+            else
+            {
+                if (HttpContext.Current.Session["avipUserID"] != null)
+                {
+                    ss = HttpContext.Current.Session["avipUserID"].ToString();
+                }
+            }
+            return ss;
+        }
+    }
+
+}

@@ -1,0 +1,586 @@
+using System.Runtime.InteropServices;
+
+namespace MSHTML
+{
+	[TypeLibType(TypeLibTypeFlags.FHidden)]
+	[ClassInterface(ClassInterfaceType.None)]
+	public sealed partial class HTMLInputTextElementEvents2_SinkHelper
+	{
+		/// <summary>
+		/// For void events, when no onselect handler is attached the call is simply dropped.
+		/// Nothing is returned to the caller either way.
+		/// </summary>
+		public void onselect(IHTMLEventObj a)
+		{
+			if (this.m_onselectDelegate != null)
+			{
+				this.m_onselectDelegate(a);
+			}
+		}
+
+		public void onload(IHTMLEventObj a)
+		{
+			if (this.m_onloadDelegate != null)
+			{
+				this.m_onloadDelegate(a);
+			}
+		}
+
+		public void onerror(IHTMLEventObj a)
+		{
+			if (this.m_onerrorDelegate != null)
+			{
+				this.m_onerrorDelegate(a);
+			}
+		}
+
+		public void onabort(IHTMLEventObj a)
+		{
+			if (this.m_onabortDelegate != null)
+			{
+				this.m_onabortDelegate(a);
+			}
+		}
+
+		public bool onhelp(IHTMLEventObj a)
+		{
+			// With no onhelp handler attached this returns false. The && short-circuits, so the
+			// handler is called only when one is present, and its own result becomes the return
+			// value. Every bool event below follows this rule.
+			return this.m_onhelpDelegate != null && this.m_onhelpDelegate(a);
+		}
+
+		public bool onclick(IHTMLEventObj a)
+		{
+			return this.m_onclickDelegate != null && this.m_onclickDelegate(a);
+		}
+
+		public bool ondblclick(IHTMLEventObj a)
+		{
+			return this.m_ondblclickDelegate != null && this.m_ondblclickDelegate(a);
+		}
+
+		public bool onkeypress(IHTMLEventObj a)
+		{
+			return this.m_onkeypressDelegate != null && this.m_onkeypressDelegate(a);
+		}
+
+		/// <summary>
+		/// onkeydown and onkeyup are void here, unlike onkeypress, so only keypress passes a
+		/// handler's answer back.
+		/// </summary>
+		public void onkeydown(IHTMLEventObj a)
+		{
+			if (this.m_onkeydownDelegate != null)
+			{
+				this.m_onkeydownDelegate(a);
+			}
+		}
+
+		public void onkeyup(IHTMLEventObj a)
+		{
+			if (this.m_onkeyupDelegate != null)
+			{
+				this.m_onkeyupDelegate(a);
+			}
+		}
+
+		public void onmouseout(IHTMLEventObj a)
+		{
+			if (this.m_onmouseoutDelegate != null)
+			{
+				this.m_onmouseoutDelegate(a);
+			}
+		}
+
+		public void onmouseover(IHTMLEventObj a)
+		{
+			if (this.m_onmouseoverDelegate != null)
+			{
+				this.m_onmouseoverDelegate(a);
+			}
+		}
+
+		public void onmousemove(IHTMLEventObj a)
+		{
+			if (this.m_onmousemoveDelegate != null)
+			{
+				this.m_onmousemoveDelegate(a);
+			}
+		}
+
+		public void onmousedown(IHTMLEventObj a)
+		{
+			if (this.m_onmousedownDelegate != null)
+			{
+				this.m_onmousedownDelegate(a);
+			}
+		}
+
+		public void onmouseup(IHTMLEventObj a)
+		{
+			if (this.m_onmouseupDelegate != null)
+			{
+				this.m_onmouseupDelegate(a);
+			}
+		}
+
+		public bool onselectstart(IHTMLEventObj a)
+		{
+			return this.m_onselectstartDelegate != null && this.m_onselectstartDelegate(a);
+		}
+
+		public void onfilterchange(IHTMLEventObj a)
+		{
+			if (this.m_onfilterchangeDelegate != null)
+			{
+				this.m_onfilterchangeDelegate(a);
+			}
+		}
+
+		/// <summary>
+		/// With no handler the result is false, the same as a handler that returns false, so the
+		/// caller cannot tell the two cases apart.
+		/// </summary>
+		public bool ondragstart(IHTMLEventObj a)
+		{
+			return this.m_ondragstartDelegate != null && this.m_ondragstartDelegate(a);
+		}
+
+		public bool onbeforeupdate(IHTMLEventObj a)
+		{
+			return this.m_onbeforeupdateDelegate != null && this.m_onbeforeupdateDelegate(a);
+		}
+
+		public void onafterupdate(IHTMLEventObj a)
+		{
+			if (this.m_onafterupdateDelegate != null)
+			{
+				this.m_onafterupdateDelegate(a);
+			}
+		}
+
+		/// <summary>
+		/// onerrorupdate and onrowexit return the handler's answer, while onafterupdate and
+		/// onrowenter are void.
+		/// </summary>
+		public bool onerrorupdate(IHTMLEventObj a)
+		{
+			return this.m_onerrorupdateDelegate != null && this.m_onerrorupdateDelegate(a);
+		}
+
+		public bool onrowexit(IHTMLEventObj a)
+		{
+			return this.m_onrowexitDelegate != null && this.m_onrowexitDelegate(a);
+		}
+
+		public void onrowenter(IHTMLEventObj a)
+		{
+			if (this.m_onrowenterDelegate != null)
+			{
+				this.m_onrowenterDelegate(a);
+			}
+		}
+
+		public void ondatasetchanged(IHTMLEventObj a)
+		{
+			if (this.m_ondatasetchangedDelegate != null)
+			{
+				this.m_ondatasetchangedDelegate(a);
+			}
+		}
+
+		public void ondataavailable(IHTMLEventObj a)
+		{
+			if (this.m_ondataavailableDelegate != null)
+			{
+				this.m_ondataavailableDelegate(a);
+			}
+		}
+
+		public void ondatasetcomplete(IHTMLEventObj a)
+		{
+			if (this.m_ondatasetcompleteDelegate != null)
+			{
+				this.m_ondatasetcompleteDelegate(a);
+			}
+		}
+
+		public void onlosecapture(IHTMLEventObj a)
+		{
+			if (this.m_onlosecaptureDelegate != null)
+			{
+				this.m_onlosecaptureDelegate(a);
+			}
+		}
+
+		public void onpropertychange(IHTMLEventObj a)
+		{
+			if (this.m_onpropertychangeDelegate != null)
+			{
+				this.m_onpropertychangeDelegate(a);
+			}
+		}
+
+		public void onscroll(IHTMLEventObj a)
+		{
+			if (this.m_onscrollDelegate != null)
+			{
+				this.m_onscrollDelegate(a);
+			}
+		}
+
+		public void onfocus(IHTMLEventObj a)
+		{
+			if (this.m_onfocusDelegate != null)
+			{
+				this.m_onfocusDelegate(a);
+			}
+		}
+
+		public void onblur(IHTMLEventObj a)
+		{
+			if (this.m_onblurDelegate != null)
+			{
+				this.m_onblurDelegate(a);
+			}
+		}
+
+		public void onresize(IHTMLEventObj a)
+		{
+			if (this.m_onresizeDelegate != null)
+			{
+				this.m_onresizeDelegate(a);
+			}
+		}
+
+		/// <summary>
+		/// ondrag, ondragenter, ondragover and ondrop return the handler's answer, while ondragend
+		/// and ondragleave are void.
+		/// </summary>
+		public bool ondrag(IHTMLEventObj a)
+		{
+			return this.m_ondragDelegate != null && this.m_ondragDelegate(a);
+		}
+
+		public void ondragend(IHTMLEventObj a)
+		{
+			if (this.m_ondragendDelegate != null)
+			{
+				this.m_ondragendDelegate(a);
+			}
+		}
+
+		public bool ondragenter(IHTMLEventObj a)
+		{
+			return this.m_ondragenterDelegate != null && this.m_ondragenterDelegate(a);
+		}
+
+		public bool ondragover(IHTMLEventObj a)
+		{
+			return this.m_ondragoverDelegate != null && this.m_ondragoverDelegate(a);
+		}
+
+		public void ondragleave(IHTMLEventObj a)
+		{
+			if (this.m_ondragleaveDelegate != null)
+			{
+				this.m_ondragleaveDelegate(a);
+			}
+		}
+
+		public bool ondrop(IHTMLEventObj a)
+		{
+			return this.m_ondropDelegate != null && this.m_ondropDelegate(a);
+		}
+
+		/// <summary>
+		/// Each before* clipboard event reports back on its own, separately from the matching cut,
+		/// copy or paste event. A handler on one does not answer for the other.
+		/// </summary>
+		public bool onbeforecut(IHTMLEventObj a)
+		{
+			return this.m_onbeforecutDelegate != null && this.m_onbeforecutDelegate(a);
+		}
+
+		public bool oncut(IHTMLEventObj a)
+		{
+			return this.m_oncutDelegate != null && this.m_oncutDelegate(a);
+		}
+
+		public bool onbeforecopy(IHTMLEventObj a)
+		{
+			return this.m_onbeforecopyDelegate != null && this.m_onbeforecopyDelegate(a);
+		}
+
+		public bool oncopy(IHTMLEventObj a)
+		{
+			return this.m_oncopyDelegate != null && this.m_oncopyDelegate(a);
+		}
+
+		public bool onbeforepaste(IHTMLEventObj a)
+		{
+			return this.m_onbeforepasteDelegate != null && this.m_onbeforepasteDelegate(a);
+		}
+
+		public bool onpaste(IHTMLEventObj a)
+		{
+			return this.m_onpasteDelegate != null && this.m_onpasteDelegate(a);
+		}
+
+		public bool oncontextmenu(IHTMLEventObj a)
+		{
+			return this.m_oncontextmenuDelegate != null && this.m_oncontextmenuDelegate(a);
+		}
+
+		public void onrowsdelete(IHTMLEventObj a)
+		{
+			if (this.m_onrowsdeleteDelegate != null)
+			{
+				this.m_onrowsdeleteDelegate(a);
+			}
+		}
+
+		public void onrowsinserted(IHTMLEventObj a)
+		{
+			if (this.m_onrowsinsertedDelegate != null)
+			{
+				this.m_onrowsinsertedDelegate(a);
+			}
+		}
+
+		public void oncellchange(IHTMLEventObj a)
+		{
+			if (this.m_oncellchangeDelegate != null)
+			{
+				this.m_oncellchangeDelegate(a);
+			}
+		}
+
+		public void onreadystatechange(IHTMLEventObj a)
+		{
+			if (this.m_onreadystatechangeDelegate != null)
+			{
+				this.m_onreadystatechangeDelegate(a);
+			}
+		}
+
+		public void onlayoutcomplete(IHTMLEventObj a)
+		{
+			if (this.m_onlayoutcompleteDelegate != null)
+			{
+				this.m_onlayoutcompleteDelegate(a);
+			}
+		}
+
+		public void onpage(IHTMLEventObj a)
+		{
+			if (this.m_onpageDelegate != null)
+			{
+				this.m_onpageDelegate(a);
+			}
+		}
+
+		public void onmouseenter(IHTMLEventObj a)
+		{
+			if (this.m_onmouseenterDelegate != null)
+			{
+				this.m_onmouseenterDelegate(a);
+			}
+		}
+
+		public void onmouseleave(IHTMLEventObj a)
+		{
+			if (this.m_onmouseleaveDelegate != null)
+			{
+				this.m_onmouseleaveDelegate(a);
+			}
+		}
+
+		public void onactivate(IHTMLEventObj a)
+		{
+			if (this.m_onactivateDelegate != null)
+			{
+				this.m_onactivateDelegate(a);
+			}
+		}
+
+		public void ondeactivate(IHTMLEventObj a)
+		{
+			if (this.m_ondeactivateDelegate != null)
+			{
+				this.m_ondeactivateDelegate(a);
+			}
+		}
+
+		/// <summary>
+		/// onbeforedeactivate and onbeforeactivate return a bool, while ondeactivate and onactivate
+		/// are void. Only the before* pair hands a handler's answer back.
+		/// </summary>
+		public bool onbeforedeactivate(IHTMLEventObj a)
+		{
+			return this.m_onbeforedeactivateDelegate != null && this.m_onbeforedeactivateDelegate(a);
+		}
+
+		public bool onbeforeactivate(IHTMLEventObj a)
+		{
+			return this.m_onbeforeactivateDelegate != null && this.m_onbeforeactivateDelegate(a);
+		}
+
+		public void onfocusin(IHTMLEventObj a)
+		{
+			if (this.m_onfocusinDelegate != null)
+			{
+				this.m_onfocusinDelegate(a);
+			}
+		}
+
+		public void onfocusout(IHTMLEventObj a)
+		{
+			if (this.m_onfocusoutDelegate != null)
+			{
+				this.m_onfocusoutDelegate(a);
+			}
+		}
+
+		public void onmove(IHTMLEventObj a)
+		{
+			if (this.m_onmoveDelegate != null)
+			{
+				this.m_onmoveDelegate(a);
+			}
+		}
+
+		public bool oncontrolselect(IHTMLEventObj a)
+		{
+			return this.m_oncontrolselectDelegate != null && this.m_oncontrolselectDelegate(a);
+		}
+
+		/// <summary>
+		/// onmovestart and onresizestart return the handler's answer, while onmove, onmoveend,
+		/// onresize and onresizeend are void.
+		/// </summary>
+		public bool onmovestart(IHTMLEventObj a)
+		{
+			return this.m_onmovestartDelegate != null && this.m_onmovestartDelegate(a);
+		}
+
+		public void onmoveend(IHTMLEventObj a)
+		{
+			if (this.m_onmoveendDelegate != null)
+			{
+				this.m_onmoveendDelegate(a);
+			}
+		}
+
+		public bool onresizestart(IHTMLEventObj a)
+		{
+			return this.m_onresizestartDelegate != null && this.m_onresizestartDelegate(a);
+		}
+
+		public void onresizeend(IHTMLEventObj a)
+		{
+			if (this.m_onresizeendDelegate != null)
+			{
+				this.m_onresizeendDelegate(a);
+			}
+		}
+
+		/// <summary>
+		/// onmousewheel is the only mouse event here that returns a value. The button, move,
+		/// over/out and enter/leave events are void.
+		/// </summary>
+		public bool onmousewheel(IHTMLEventObj a)
+		{
+			return this.m_onmousewheelDelegate != null && this.m_onmousewheelDelegate(a);
+		}
+
+		/// <summary>
+		/// onchange is a bool event: it returns false when no handler is attached, and otherwise
+		/// exactly what the handler returns. Turning it into the void pattern would lose the
+		/// handler's answer.
+		/// </summary>
+		public bool onchange(IHTMLEventObj a)
+		{
+			return this.m_onchangeDelegate != null && this.m_onchangeDelegate(a);
+		}
+
+		/// <summary>
+		/// This constructor is internal, so instances can be created only inside this assembly.
+		/// </summary>
+		internal HTMLInputTextElementEvents2_SinkHelper()
+		{
+			// The cookie starts at 0 and every handler slot starts null. Until handlers are
+			// assigned, a fresh sink forwards nothing: void events do nothing and bool events
+			// return false.
+			this.m_dwCookie = 0;
+			this.m_onselectDelegate = null;
+			this.m_onloadDelegate = null;
+			this.m_onerrorDelegate = null;
+			this.m_onabortDelegate = null;
+			this.m_onhelpDelegate = null;
+			this.m_onclickDelegate = null;
+			this.m_ondblclickDelegate = null;
+			this.m_onkeypressDelegate = null;
+			this.m_onkeydownDelegate = null;
+			this.m_onkeyupDelegate = null;
+			this.m_onmouseoutDelegate = null;
+			this.m_onmouseoverDelegate = null;
+			this.m_onmousemoveDelegate = null;
+			this.m_onmousedownDelegate = null;
+			this.m_onmouseupDelegate = null;
+			this.m_onselectstartDelegate = null;
+			this.m_onfilterchangeDelegate = null;
+			this.m_ondragstartDelegate = null;
+			this.m_onbeforeupdateDelegate = null;
+			this.m_onafterupdateDelegate = null;
+			this.m_onerrorupdateDelegate = null;
+			this.m_onrowexitDelegate = null;
+			this.m_onrowenterDelegate = null;
+			this.m_ondatasetchangedDelegate = null;
+			this.m_ondataavailableDelegate = null;
+			this.m_ondatasetcompleteDelegate = null;
+			this.m_onlosecaptureDelegate = null;
+			this.m_onpropertychangeDelegate = null;
+			this.m_onscrollDelegate = null;
+			this.m_onfocusDelegate = null;
+			this.m_onblurDelegate = null;
+			this.m_onresizeDelegate = null;
+			this.m_ondragDelegate = null;
+			this.m_ondragendDelegate = null;
+			this.m_ondragenterDelegate = null;
+			this.m_ondragoverDelegate = null;
+			this.m_ondragleaveDelegate = null;
+			this.m_ondropDelegate = null;
+			this.m_onbeforecutDelegate = null;
+			this.m_oncutDelegate = null;
+			this.m_onbeforecopyDelegate = null;
+			this.m_oncopyDelegate = null;
+			this.m_onbeforepasteDelegate = null;
+			this.m_onpasteDelegate = null;
+			this.m_oncontextmenuDelegate = null;
+			this.m_onrowsdeleteDelegate = null;
+			this.m_onrowsinsertedDelegate = null;
+			this.m_oncellchangeDelegate = null;
+			this.m_onreadystatechangeDelegate = null;
+			this.m_onlayoutcompleteDelegate = null;
+			this.m_onpageDelegate = null;
+			this.m_onmouseenterDelegate = null;
+			this.m_onmouseleaveDelegate = null;
+			this.m_onactivateDelegate = null;
+			this.m_ondeactivateDelegate = null;
+			this.m_onbeforedeactivateDelegate = null;
+			this.m_onbeforeactivateDelegate = null;
+			this.m_onfocusinDelegate = null;
+			this.m_onfocusoutDelegate = null;
+			this.m_onmoveDelegate = null;
+			this.m_oncontrolselectDelegate = null;
+			this.m_onmovestartDelegate = null;
+			this.m_onmoveendDelegate = null;
+			this.m_onresizestartDelegate = null;
+			this.m_onresizeendDelegate = null;
+			this.m_onmousewheelDelegate = null;
+			this.m_onchangeDelegate = null;
+		}
+	}
+}
