@@ -12,7 +12,7 @@ stop() { kill "${pids[@]}" 2>/dev/null || true; wait 2>/dev/null || true; }
 trap stop EXIT
 trap 'exit 0' INT TERM
 dotnet "$root/stubs/sqlserver/bin/Debug/net10.0/SqlServerStandIn.dll" 14331 "$site/App_Data/site.db" & pids+=($!)
-MONO_IOMAP=all fastcgi-mono-server4 --applications=/:"$site" --socket=tcp:127.0.0.1:9000 & pids+=($!)
+fastcgi-mono-server4 --applications=/:"$site" --socket=tcp:127.0.0.1:9000 & pids+=($!)
 nginx -p "$site/" -c nginx.conf & pids+=($!)
 echo "site: http://127.0.0.1:8080/app/example.ashx and /app/run.axd"
 wait -n
