@@ -24,10 +24,6 @@ public class DataTests
     {
         StandIn.Sql("delete from t2_xiaoshuos");
         DateTime old = DateTime.Now.AddDays(-40);
-        if (old.DayOfWeek == DayOfWeek.Sunday)
-        {
-            old = old.AddDays(-1);
-        }
         string sql = "insert into t2_xiaoshuos (id, xiaoshuo_name, hits, dayhits, weekhits, monthhits, hittime) values (@p0, 'n', 5, 2, 3, 4, @p1)";
         StandIn.Sql(sql, 1, DateTime.Now.ToString());
         StandIn.Sql(sql, 2, old.ToString());
@@ -40,7 +36,7 @@ public class DataTests
 
         DataTable dt = StandIn.Sql("select hits, dayhits, weekhits, monthhits, hittime from t2_xiaoshuos order by id");
         Assert.Equal(new object[] { "6", "3", "4", "5" }, dt.Rows[0].ItemArray.Take(4).ToArray());
-        Assert.Equal(new object[] { "6", "1", "4", "1" }, dt.Rows[1].ItemArray.Take(4).ToArray());
+        Assert.Equal(new object[] { "6", "1", "1", "1" }, dt.Rows[1].ItemArray.Take(4).ToArray());
         Assert.Equal(DateTime.Now.Date, DateTime.Parse(dt.Rows[1]["hittime"].ToString()).Date);
     }
 
@@ -75,8 +71,8 @@ public class DataTests
 
         DataTable dt = d.t2_get_contlist_by_keyword("apple phone");
         Assert.Equal(new[] { "2", "1" }, Column(dt, "id"));
-        Assert.Equal(": red <font color=#c60a00>apple</font> <font color=#c60a00>phone</font>", dt.Rows[0]["company"]);
-        Assert.Equal("green tea", dt.Rows[1]["company"]);
+        Assert.Equal(": Red <font color=#c60a00>Apple</font> <font color=#c60a00>Phone</font>", dt.Rows[0]["company"]);
+        Assert.Equal("Green tea", dt.Rows[1]["company"]);
         Assert.Equal("apple+phone", dt.Rows[0]["keyword"]);
     }
 

@@ -323,8 +323,7 @@ namespace drarara.lib
             string[] teststrs = Spliter.DoSplit(keystr);
             for (int i = 0; i <= teststrs.Length - 1; i++)
             {
-                str = str.ToLower();
-                str = str.Replace(teststrs[i].ToLower(), "<font color=#c60a00>" + teststrs[i] + "</font>");
+                str = Regex.Replace(str, Regex.Escape(teststrs[i]), "<font color=#c60a00>$0</font>", RegexOptions.IgnoreCase);
             }
             return str;
         }
@@ -356,7 +355,7 @@ namespace drarara.lib
                     {
                         DateTime c = DateTime.Parse(dt.Rows[0]["hittime"].ToString());
                         TimeSpan t = DateTime.Now - c;
-                        if (c.Day != DateTime.Now.Day)
+                        if (c.Date != DateTime.Now.Date)
                         {
                             str = "update t2_xiaoshuos set dayhits=1 where id=" + id;
                             DbHelper.ExecuteNonQuery(System.Data.CommandType.Text, str);
@@ -366,7 +365,7 @@ namespace drarara.lib
                             str = "update t2_xiaoshuos set dayhits=dayhits+1 where id=" + id;
                             DbHelper.ExecuteNonQuery(System.Data.CommandType.Text, str);
                         }
-                        if (c.Month != DateTime.Now.Month)
+                        if (c.Month != DateTime.Now.Month || c.Year != DateTime.Now.Year)
                         {
                             str = "update t2_xiaoshuos set monthhits=1 where id=" + id;
                             DbHelper.ExecuteNonQuery(System.Data.CommandType.Text, str);
@@ -376,7 +375,7 @@ namespace drarara.lib
                             str = "update t2_xiaoshuos set monthhits=monthhits+1 where id=" + id;
                             DbHelper.ExecuteNonQuery(System.Data.CommandType.Text, str);
                         }
-                        if ((int)c.DayOfWeek == 0 && c.Day!=DateTime.Now.Day) 
+                        if (c < DateTime.Now.Date.AddDays(-(((int)DateTime.Now.DayOfWeek + 6) % 7)))
                         {
                             str = "update t2_xiaoshuos set weekhits=1 where id=" + id;
                             DbHelper.ExecuteNonQuery(System.Data.CommandType.Text, str);
