@@ -79,6 +79,7 @@ public class WebTests
         Assert.Equal("", Site.Body(ctx));
 
         Assert.False(stop_inject.IsSafeString("x;exec y"));
+        Assert.False(stop_inject.IsSafeString("buy and sell"));
         Assert.True(stop_inject.IsSafeString("plain words"));
         Assert.Equal("", stop_inject.InputText(null));
     }
@@ -86,21 +87,28 @@ public class WebTests
     [Fact]
     public void Logged_in_user_from_cookie_then_session()
     {
-        Site.Request("127.0.0.1", "", null, "wzUserID=alice");
+        Site.Request("127.0.0.1", "", null, "wzUserID=" + Ticket("alice"));
         Assert.Equal("alice", rcomm.get_logined_username());
+        Site.Request("127.0.0.1", "", null, "wzUserID=alice");
+        Assert.Equal("", rcomm.get_logined_username());
         HttpContext ctx = Site.Request("127.0.0.1");
         ctx.Session["wzUserID"] = "bob";
         Assert.Equal("bob", rcomm.get_logined_username());
         Site.Request("127.0.0.1");
         Assert.Equal("", rcomm.get_logined_username());
 
-        ctx = Site.Request("127.0.0.1");
-        ctx.Response.Cookies.Add(new HttpCookie("avipUserID", "root"));
+        ctx = Site.Request("127.0.0.1", "", null, "avipUserID=" + Ticket("root"));
         ctx.Session["avipUserID"] = "admin";
         Assert.Equal("root", rcomm.get_adminlogined_username());
+        Assert.DoesNotContain("avipUserID", ctx.Response.Cookies.AllKeys);
         ctx = Site.Request("127.0.0.1");
         ctx.Session["avipUserID"] = "admin";
         Assert.Equal("admin", rcomm.get_adminlogined_username());
+    }
+
+    static string Ticket(string name)
+    {
+        return System.Web.Security.FormsAuthentication.Encrypt(new System.Web.Security.FormsAuthenticationTicket(name, false, 30));
     }
 
     [Fact]

@@ -107,17 +107,17 @@ namespace drarara.lib {
 				"net user",
 				"/add",
 				"drop table",
-				"%20update ",
-				"%20select",
+				" update ",
+				" select",
 				";and",
 				";exec",
 				";create",
 				";insert",
-				"%20and",
-				"%20exec",
-				"%20create",
-				"%20insert",
-				"%20master.dbo",";--","%20--", "%201="
+				" and",
+				" exec",
+				" create",
+				" insert",
+				" master.dbo",";--"," --", " 1="
 			})
 			{
 
@@ -214,7 +214,7 @@ namespace drarara.lib {
 					m_typ = System.Data.OleDb.OleDbType.WChar;
 				}
 				if (typ == welvoza_dbtype.float_t) {
-					m_typ = System.Data.OleDb.OleDbType.Numeric;
+					m_typ = System.Data.OleDb.OleDbType.Double;
 				}
 				System.Data.OleDb.OleDbParameter dparam;
 				dparam = new System.Data.OleDb.OleDbParameter(cname, m_typ, csize);
@@ -251,6 +251,7 @@ namespace drarara.lib {
 	}
 
 	public static class oleDB {
+		[System.ThreadStatic]
 		public static System.Data.OleDb.OleDbConnection OleGlobalconn = null;
 		public static System.Data.OleDb.OleDbConnection getconn() {
 			string strDB = System.Configuration.ConfigurationManager.AppSettings["AccConn"].ToString();
@@ -313,6 +314,8 @@ namespace drarara.lib {
 				sw.Close();
 			} else {
 				System.IO.StreamWriter sw = System.IO.File.CreateText(FileName);
+				sw.WriteLine(message);
+				sw.WriteLine("\n");
 				sw.Close();
 			}
 
@@ -658,8 +661,8 @@ namespace drarara.lib {
 		}
 
 		public bool write_a_file(string path, string cont) {
+			System.IO.Stream s_w = null;
 			try {
-				System.IO.Stream s_w;
 				s_w = new System.IO.FileStream(path, System.IO.FileMode.Create);
 				System.IO.StreamWriter sw;
 				sw = new System.IO.StreamWriter(s_w, System.Text.Encoding.GetEncoding("utf-8"));
@@ -667,6 +670,7 @@ namespace drarara.lib {
 				sw.Close();
 				return true;
 			} catch {
+				if (s_w != null) s_w.Close();
 				return false;
 			}
 		}

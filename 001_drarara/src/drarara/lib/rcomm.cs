@@ -54,7 +54,7 @@ namespace drarara.lib
             string ss = "";
             try
             {
-                if (HttpContext.Current.Request.Cookies["wzUserID"] == null || HttpContext.Current.Request.Cookies["wzUserID"].Equals(System.String.Empty))
+                if (HttpContext.Current.Request.Cookies["wzUserID"] == null || HttpContext.Current.Request.Cookies["wzUserID"].Value.Equals(System.String.Empty))
                 {
                     if (HttpContext.Current.Session["wzUserID"] != null)
                     {
@@ -63,7 +63,7 @@ namespace drarara.lib
                 }
                 else
                 {
-                    ss = HttpContext.Current.Request.Cookies["wzUserID"].Value;
+                    ss = FormsAuthentication.Decrypt(HttpContext.Current.Request.Cookies["wzUserID"].Value).Name;
                 }
             }
             catch 
@@ -79,9 +79,9 @@ namespace drarara.lib
         public static string get_adminlogined_username()
         {
             string ss = "";
-            if ( !System.String.IsNullOrEmpty( HttpContext.Current.Response.Cookies["avipUserID"].Value))
+            if (HttpContext.Current.Request.Cookies["avipUserID"] != null && !System.String.IsNullOrEmpty( HttpContext.Current.Request.Cookies["avipUserID"].Value))
             {
-                ss = HttpContext.Current.Response.Cookies["avipUserID"].Value;
+                ss = FormsAuthentication.Decrypt(HttpContext.Current.Request.Cookies["avipUserID"].Value)?.Name ?? "";
             }
             else
             {
