@@ -3,7 +3,7 @@
 // protocol (TDS) that the client uses (prelogin, login, SQL batches and sp_executesql calls) and hands
 // each statement to SQLite (Microsoft.Data.Sqlite) on the given database file. It translates only what
 // the project's SQL needs: "select top N ..." and charindex(a, b). Every column goes back as NVARCHAR.
-// On a new database file it first runs the schema script (001_drarara/schema.sql, or the one given).
+// On a new database file it first runs the schema script (drarara/schema.sql, or the one given).
 // Usage: SqlServerStandIn PORT DATABASE_FILE [SCHEMA_SCRIPT]
 using System;
 using System.Collections.Generic;

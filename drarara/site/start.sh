@@ -4,7 +4,7 @@
 set -eu
 site=$(cd "$(dirname "$0")" && pwd)
 root=$(cd "$site/../.." && pwd)
-dotnet build "$root/001_drarara/drarara.csproj" -o "$site/bin" -nologo -v q
+dotnet build "$root/drarara/drarara.csproj" -o "$site/bin" -nologo -v q
 dotnet build "$root/stubs/sqlserver/sqlserver.csproj" -nologo -v q
 mkdir -p "$site/App_Data/tmp"
 pids=()
