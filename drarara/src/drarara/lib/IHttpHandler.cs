@@ -28,7 +28,6 @@ namespace drarara.lib
         {
             chkhost ch = new chkhost();
 
-            string retstrs = "";
             if (!ch.is_my_webhost_hander(context))
             {
                 context.Response.Write("非法提交操作!");
@@ -36,8 +35,8 @@ namespace drarara.lib
             }
             if (context.Request["fun"] == "getmap_runers")
             {
-                 string bizhong = context.Request["changjing_id"];
-                 cj_data y = new cj_data();
+                 string changjing_id = context.Request["changjing_id"];
+                 cj_data cj = new cj_data();
             }
             
         }
@@ -154,9 +153,8 @@ namespace drarara.lib
         {
             if (is_quanwen_suoyin_open == 1)
             {
-                string str = keya;
                 string wherestr = " (CONTAINS(" + ziduan + ",'";
-                string[] teststrs = Spliter.DoSplit(str);
+                string[] teststrs = Spliter.DoSplit(keya);
                 for (int i = 0; i <= teststrs.Length - 1; i++)
                 {
                     if (i == 0)
@@ -192,9 +190,8 @@ namespace drarara.lib
         /// <returns></returns>
         protected string get_sql_wherekws(string ziduan)
         {
-               string str = keya;
                 string wherestr = " (";
-                string[] teststrs = Spliter.DoSplit(str);
+                string[] teststrs = Spliter.DoSplit(keya);
                 for (int i = 0; i <= teststrs.Length - 1; i++)
                 {
                     wherestr +=" " + ziduan + " like '%" + sql_str(teststrs[i]) + "%' ";
@@ -218,10 +215,8 @@ namespace drarara.lib
         /// <returns></returns>
         protected string get_sql_where_i(string biaoa)
         {
-            string zdlist = zdlistg;
-            string str = keya;
-            string[] teststrs = Spliter.DoSplit(str);
-            string[] zds = zdlist.Split(',');
+            string[] teststrs = Spliter.DoSplit(keya);
+            string[] zds = zdlistg.Split(',');
             string wherestr = " (";
             for (int i = 0; i <= zds.Length - 1; i++)
             {
@@ -277,14 +272,13 @@ namespace drarara.lib
         /// <summary>
         /// 根据关键字自动生成的对应的排序语句
         /// </summary>
-        /// <param name="bii"></param>
+        /// <param name="biaoa"></param>
         /// <returns></returns>
-        protected string get_title_sortxx(string bii)
+        protected string get_title_sortxx(string biaoa)
         {
-            string str = keya;
             string wherestr = " ( ";
-            string zds = bii + ".company";
-            string[] teststrs = Spliter.DoSplit(str);
+            string zds = biaoa + ".company";
+            string[] teststrs = Spliter.DoSplit(keya);
             for (int j = 0; j <= teststrs.Length - 1; j++)
             {
                 if (j == 0)
@@ -312,15 +306,11 @@ namespace drarara.lib
         /// </summary>
         /// <param name="str"></param>
         /// <returns></returns> 
-        protected string t2_set_red4(string str, string keyaa)
+        protected string t2_set_red4(string str, string keyword)
         {
-            string key = keyaa;
-           
-
-            string keystr = keyaa;
             int len = 0;
-            str = ruan_sys.jiqu_key_str2(str, keystr, 0, out len, 6);
-            string[] teststrs = Spliter.DoSplit(keystr);
+            str = ruan_sys.jiqu_key_str2(str, keyword, 0, out len, 6);
+            string[] teststrs = Spliter.DoSplit(keyword);
             for (int i = 0; i <= teststrs.Length - 1; i++)
             {
                 str = Regex.Replace(str, Regex.Escape(teststrs[i]), "<font color=#c60a00>$0</font>", RegexOptions.IgnoreCase);
@@ -354,7 +344,6 @@ namespace drarara.lib
                     try
                     {
                         DateTime c = DateTime.Parse(dt.Rows[0]["hittime"].ToString());
-                        TimeSpan t = DateTime.Now - c;
                         if (c.Date != DateTime.Now.Date)
                         {
                             str = "update t2_xiaoshuos set dayhits=1 where id=" + id;
@@ -457,8 +446,8 @@ namespace drarara.lib
             for (int i = 0; i < dt.Rows.Count; i++)
             {
                 DataRow wd = w.NewRow();
-                wd["id"] = dt.Rows[i]["id"].ToString(); ;
-                wd["company"] = this.t2_set_red4(dt.Rows[i]["company"].ToString(), keyword); ;
+                wd["id"] = dt.Rows[i]["id"].ToString();
+                wd["company"] = this.t2_set_red4(dt.Rows[i]["company"].ToString(), keyword);
                 wd["keyword"] =System.Web.HttpUtility.UrlEncode(keyword);
                 w.Rows.Add(wd);
             }
