@@ -34,11 +34,11 @@ namespace drarara.lib {
 
 
 
-		public static void stop_inject_a(System.Web.HttpContext cccc) {
+		public static void stop_inject_a(System.Web.HttpContext context) {
 			try {
 
 
-				System.Collections.Specialized.NameValueCollection queryStrings = cccc.Request.QueryString;
+				System.Collections.Specialized.NameValueCollection queryStrings = context.Request.QueryString;
 				bool isSafe = true;
 
 				for (int i = 0; i < queryStrings.Count; i++) {
@@ -48,8 +48,8 @@ namespace drarara.lib {
 					}
 				}
 				if (!isSafe) {
-					cccc.Response.Write("非法传值!");
-					cccc.Response.End();
+					context.Response.Write("非法传值!");
+					context.Response.End();
 
 
 
@@ -66,9 +66,9 @@ namespace drarara.lib {
 
 		public static void stop_injectn() {
 			try {
-				System.Web.HttpContext cccc = System.Web.HttpContext.Current;
+				System.Web.HttpContext context = System.Web.HttpContext.Current;
 
-				System.Collections.Specialized.NameValueCollection queryStrings = cccc.Request.QueryString;
+				System.Collections.Specialized.NameValueCollection queryStrings = context.Request.QueryString;
 				bool isSafe = true;
 
 				for (int i = 0; i < queryStrings.Count; i++) {
@@ -78,8 +78,8 @@ namespace drarara.lib {
 					}
 				}
 				if (!isSafe) {
-					cccc.Response.Write("非法传值!");
-					cccc.Response.End();
+					context.Response.Write("非法传值!");
+					context.Response.End();
 
 
 
@@ -150,13 +150,9 @@ namespace drarara.lib {
 
 
 			if (WELVOZA.lib.model.WELVOZAConfig.isaccess_or_mssql == "1") {
-				System.Data.SqlClient.SqlParameter paramd;
-				paramd = new System.Data.SqlClient.SqlParameter(cname, cvalue);
-				rt_sqlDbParameter = paramd;
+				rt_sqlDbParameter = new System.Data.SqlClient.SqlParameter(cname, cvalue);
 			} else {
-				System.Data.OleDb.OleDbParameter dparam;
-				dparam = new System.Data.OleDb.OleDbParameter(cname, cvalue);
-				rt_sqlDbParameter = dparam;
+				rt_sqlDbParameter = new System.Data.OleDb.OleDbParameter(cname, cvalue);
 
 			}
 			return rt_sqlDbParameter;
@@ -189,9 +185,7 @@ namespace drarara.lib {
 				if (typ == welvoza_dbtype.float_t) {
 					m_typ = System.Data.SqlDbType.Float;
 				}
-				System.Data.SqlClient.SqlParameter paramd;
-				paramd = new System.Data.SqlClient.SqlParameter(cname, m_typ, csize);
-				rt_sqlDbParameter = paramd;
+				rt_sqlDbParameter = new System.Data.SqlClient.SqlParameter(cname, m_typ, csize);
 			} else {
 				System.Data.OleDb.OleDbType m_typ;
 				m_typ = System.Data.OleDb.OleDbType.VarChar;
@@ -216,9 +210,7 @@ namespace drarara.lib {
 				if (typ == welvoza_dbtype.float_t) {
 					m_typ = System.Data.OleDb.OleDbType.Double;
 				}
-				System.Data.OleDb.OleDbParameter dparam;
-				dparam = new System.Data.OleDb.OleDbParameter(cname, m_typ, csize);
-				rt_sqlDbParameter = dparam;
+				rt_sqlDbParameter = new System.Data.OleDb.OleDbParameter(cname, m_typ, csize);
 
 			}
 
@@ -236,13 +228,9 @@ namespace drarara.lib {
 
 			System.Data.Common.DbConnection oleconn;
 			if (WELVOZA.lib.model.WELVOZAConfig.isaccess_or_mssql == "1") {
-				System.Data.SqlClient.SqlConnection r_sqlconn;
-				r_sqlconn = sqlDB.getconn();
-				oleconn = r_sqlconn;
+				oleconn = sqlDB.getconn();
 			} else {
-				System.Data.OleDb.OleDbConnection r_conn;
-				r_conn = oleDB.getconn();
-				oleconn = r_conn;
+				oleconn = oleDB.getconn();
 			}
 			return oleconn;
 		}
