@@ -51,26 +51,26 @@ namespace drarara.lib
         /// <returns></returns>
         public static string get_logined_username()
         {
-            string ss = "";
+            string username = "";
             try
             {
                 if (HttpContext.Current.Request.Cookies["wzUserID"] == null || HttpContext.Current.Request.Cookies["wzUserID"].Value.Equals(System.String.Empty))
                 {
                     if (HttpContext.Current.Session["wzUserID"] != null)
                     {
-                        ss = HttpContext.Current.Session["wzUserID"].ToString();
+                        username = HttpContext.Current.Session["wzUserID"].ToString();
                     }
                 }
                 else
                 {
-                    ss = FormsAuthentication.Decrypt(HttpContext.Current.Request.Cookies["wzUserID"].Value).Name;
+                    username = FormsAuthentication.Decrypt(HttpContext.Current.Request.Cookies["wzUserID"].Value).Name;
                 }
             }
             catch 
             {
-                ss = "";
+                username = "";
             }
-            return ss;
+            return username;
         }
        /// <summary>
        /// 
@@ -78,19 +78,19 @@ namespace drarara.lib
        /// <returns></returns>
         public static string get_adminlogined_username()
         {
-            string ss = "";
+            string username = "";
             if (HttpContext.Current.Request.Cookies["avipUserID"] != null && !System.String.IsNullOrEmpty( HttpContext.Current.Request.Cookies["avipUserID"].Value))
             {
-                ss = FormsAuthentication.Decrypt(HttpContext.Current.Request.Cookies["avipUserID"].Value)?.Name ?? "";
+                username = FormsAuthentication.Decrypt(HttpContext.Current.Request.Cookies["avipUserID"].Value)?.Name ?? "";
             }
             else
             {
                 if (HttpContext.Current.Session["avipUserID"] != null)
                 {
-                    ss = HttpContext.Current.Session["avipUserID"].ToString();
+                    username = HttpContext.Current.Session["avipUserID"].ToString();
                 }
             }
-            return ss;
+            return username;
         }
     }
 
